@@ -47,7 +47,6 @@ namespace ThesaurusServicesCommon
         {
             byte[] plainData = null;
             MemoryStream memoryStreamDecrypted = new MemoryStream();
-            memoryStreamDecrypted.Position = offset;
 
             CryptoStream cryptoStreamDecrypted = null;
             Rijndael myRijndaelDecrypted = Rijndael.Create();
@@ -84,7 +83,6 @@ namespace ThesaurusServicesCommon
         {
             byte[] plainData = null;
             MemoryStream memoryStreamDecrypted = new MemoryStream();
-            memoryStreamDecrypted.Position = offset;
 
             CryptoStream cryptoStreamDecrypted = null;
             Rijndael myRijndaelDecrypted = Rijndael.Create();
