@@ -19,7 +19,6 @@ namespace Tests
 
             Assert.Equal(16 + 16, first.Length);
             Assert.NotEqual(first.Take(16), second.Take(16));
-            Assert.NotEqual(first, second);
             Assert.Equal(Plain, aes.Decrypt(first, 0, first.Length));
             Assert.Equal(Plain, aes.Decrypt(second, 0, second.Length));
         }
