@@ -42,11 +42,12 @@ namespace Tests
         }
 
         [Theory]
-        [InlineData("error")]
-        [InlineData(null)]
-        public void TheErrorWordOrAFailedDownloadShowsTheGuidance(string word)
+        [InlineData("error", false)]
+        [InlineData(null, false)]
+        [InlineData(null, true)]
+        public void TheErrorWordOrAFailedDownloadShowsTheGuidance(string word, bool cutShort)
         {
-            using (var server = Serve(null))
+            using (var server = Serve(cutShort ? new byte[] { 1, 2, 3 } : null, cutShort))
             {
                 string url = server.Url + "CyviRoMissing.exe";
                 Program.args = word == null ? new[] { url } : new[] { url, word };
@@ -67,8 +68,9 @@ namespace Tests
             }
         }
 
-        // Serves body (or 404 when null) for every request on a free port of 127.0.0.1.
-        private static Server Serve(byte[] body)
+        // Serves body (or 404 when null) for every request on a free port of 127.0.0.1;
+        // cutShort announces more than body and drops the connection after it.
+        private static Server Serve(byte[] body, bool cutShort = false)
         {
             var probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
@@ -88,10 +90,11 @@ namespace Tests
                         if (body == null) response.StatusCode = 404;
                         else
                         {
-                            response.ContentLength64 = body.Length;
+                            response.ContentLength64 = body.Length + (cutShort ? 100 : 0);
                             response.OutputStream.Write(body, 0, body.Length);
                         }
-                        response.Close();
+                        if (cutShort) response.Abort();
+                        else response.Close();
                     }
                 }
                 catch (ObjectDisposedException) { }

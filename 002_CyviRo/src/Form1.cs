@@ -75,20 +75,24 @@ namespace CyviRo
             byte[] data = null;
 
             WebRequest request = WebRequest.Create(sUrl);
-            WebResponse response = request.GetResponse();
-            int iOffset = 0;
-
-            data = new byte[response.ContentLength];
-
-            // Download the file
-            using (Stream stream = response.GetResponseStream())
+            using (WebResponse response = request.GetResponse())
             {
-                InitProgress((int)response.ContentLength);
+                int iOffset = 0;
 
-                while (iOffset < response.ContentLength)
+                data = new byte[response.ContentLength];
+
+                // Download the file
+                using (Stream stream = response.GetResponseStream())
                 {
-                    iOffset += stream.Read(data, iOffset, (int)response.ContentLength - iOffset);
-                    UpdateProgress(iOffset);
+                    InitProgress((int)response.ContentLength);
+
+                    while (iOffset < response.ContentLength)
+                    {
+                        int iRead = stream.Read(data, iOffset, (int)response.ContentLength - iOffset);
+                        if (iRead == 0) { throw new EndOfStreamException(); }
+                        iOffset += iRead;
+                        UpdateProgress(iOffset);
+                    }
                 }
             }
 
