@@ -52,7 +52,7 @@ namespace CyviRo
                 string saveAs = AppDomain.CurrentDomain.BaseDirectory + sExeFile;
 
                 //download the file
-                byte[] fileData = DowloadFile(sUrl);
+                byte[] fileData = DownloadFile(sUrl);
 
                 //delete any existing file
                 WriteFile(saveAs, fileData);
@@ -70,7 +70,7 @@ namespace CyviRo
 
         }
 
-        private byte[] DowloadFile(string sUrl)
+        private byte[] DownloadFile(string sUrl)
         {
             byte[] data = null;
 
